@@ -14,6 +14,8 @@ namespace UpdateClient
         static string URL = "https://updates.example/md5/master/README.md"; 
         static void Main(string[] args)
         {
+            if (args.Length > 0)
+                URL = args[0];
             string log_folder = "logs/";
             Boolean exist = Directory.Exists(log_folder);
             if (!exist)
