@@ -31,6 +31,8 @@ namespace UpdateClient
             Stream stream = client.OpenRead(URL);
             StreamReader reader = new StreamReader(stream);
             String content = reader.ReadToEnd();
+            reader.Close();
+            client.Dispose();
             // Splitting only on '\n' leaves any '\r' at the end of each line, and a trailing
             // newline yields a final empty entry.
             string[] updated_lines = content.Split('\n');
