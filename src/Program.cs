@@ -38,10 +38,10 @@ namespace UpdateClient
             string[] updated_lines = content.Split('\n');
             foreach (string line in updated_lines)
             {
-                // Split always returns at least one element, so sLines[0] exists even for an empty
+                // Split always returns at least one element, so fields[0] exists even for an empty
                 // line or a line without a tab, where it is the whole line.
-                string[] sLines = line.Split('\t');
-                Console.Write(sLines[0] + "\n");
+                string[] fields = line.Split('\t');
+                Console.Write(fields[0] + "\n");
             }
             
 
@@ -51,10 +51,10 @@ namespace UpdateClient
             {
                 using (var md5 = MD5.Create())
                 {
-                    using (var stream1 = File.OpenRead(filePath))
+                    using (var fileStream = File.OpenRead(filePath))
                     {
                         //calculating MD5 checksum of a file using C#
-                        var hash = md5.ComputeHash(stream1);
+                        var hash = md5.ComputeHash(fileStream);
                         // The 16 hash bytes become 32 lowercase hex characters with no dashes.
                         var md5_string = BitConverter.ToString(hash).Replace("-", "").ToLowerInvariant();
                         Logger(md5_string +"\t" + filePath, log_file);
@@ -68,10 +68,10 @@ namespace UpdateClient
             {
                 using (var md5 = MD5.Create())
                 {
-                    using (var stream1 = File.OpenRead(filePath))
+                    using (var fileStream = File.OpenRead(filePath))
                     {
                         //calculating MD5 checksum of a file using C#
-                        var hash = md5.ComputeHash(stream1);
+                        var hash = md5.ComputeHash(fileStream);
                         var md5_string = BitConverter.ToString(hash).Replace("-", "").ToLowerInvariant();
                         Logger(md5_string +"\t" + filePath, log_file);
                     }
